@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Mask type for the fireball ability.
+/// </summary>
+public class FireMask : Mask
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Mask type for the laser ability.
+/// </summary>
+public class LaserMask : Mask
+{
+}

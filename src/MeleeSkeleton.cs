@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.AI;
+
+/// <summary>
+/// Enemy type that uses SkeletonSwordMelee.
+/// </summary>
+public class MeleeSkeleton : BaseEnemy
+{
+    
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Mask type for the punch ability.
+/// </summary>
+public class PunchMask : Mask
+{
+}
