@@ -136,7 +136,7 @@ public class Character : MonoBehaviour
                     // The HP bar is refreshed here too, because skipped ticks never reach
                     // ProcessEvent.
                     if(currentPoison <= 0){
-                        UiManager.changeHp();
+                        UiManager.changeHp.Invoke();
                     }
                 }
             }
@@ -169,7 +169,7 @@ public class Character : MonoBehaviour
         if(healthEvent.cancelReason != null && healthEvent.cancelReason != ""){
             if (healthEvent.cancelReason == "Dodge")
             {
-                UiManager.spawnHitIndicator(transform.position, 0f, false);
+                UiManager.spawnHitIndicator.Invoke(transform.position, 0f, false);
             }
             return healthEvent;
         }
@@ -216,7 +216,7 @@ public class Character : MonoBehaviour
                 healthEvent.healthDamage /= Inventory.equippedMask.defenseMult;
             }
             health = Mathf.Clamp(health - healthEvent.healthDamage, 0, maxHealth);
-            UiManager.spawnHitIndicator(transform.position, Mathf.Round(healthEvent.healthDamage*10)/10, CompareTag("Player"));
+            UiManager.spawnHitIndicator.Invoke(transform.position, Mathf.Round(healthEvent.healthDamage*10)/10, CompareTag("Player"));
             if(healthEvent.healthDamage > 0){
                 currentFlashTime = defaultFlashTime;
                 // Non-poison hits add the shared iframe mod, which cancels further non-negative
@@ -250,7 +250,7 @@ public class Character : MonoBehaviour
         }
         //UI Calls Here
         if(tag == "Player"){ 
-            UiManager.changeHp();
+            UiManager.changeHp.Invoke();
             // Hit-stop only for the player and only on real damage that doesn't opt out.
             if(healthEvent.healthDamage > 0 && !healthEvent.noTimestop){
                 TimeManager.Instance.AddMod("HitStop", 0.15f);
@@ -300,7 +300,7 @@ public class Character : MonoBehaviour
         if(deathType == DeathType.InstantDestroy){
             Destroy(gameObject);
         }
-        else if(deathType == DeathType.RagdollDestroy){
+        else if(deathType == DeathType.BudgetRagdoll){
             NavMeshAgent navAgent = GetComponent<NavMeshAgent>();
             if(navAgent){ navAgent.enabled = false; }
 

@@ -71,7 +71,7 @@ public class MaskHandler : MonoBehaviour
         if(pickup != null){
             Destroy(pickup.gameObject);
         }
-        UiManager.changeMask();
+        UiManager.changeMask.Invoke();
 
         return oldMask;
     }
@@ -93,7 +93,7 @@ public class MaskHandler : MonoBehaviour
             Vector3 holdOffset = new Vector3(0.00034f, 0.00263f, -0.00071f);
             inst.transform.SetLocalPositionAndRotation(holdOffset, Quaternion.identity);
             inst.transform.localScale = new Vector3(0.006f, 0.006f, 0.006f);
-            UiManager.changeMask();
+            UiManager.changeMask.Invoke();
         }
     }
 
