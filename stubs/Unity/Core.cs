@@ -28,7 +28,11 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Serializer.Clone(original, parent, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Serializer.Clone(original, null, position, rotation);
         public static void Destroy(Object obj, float t = 0) => Engine.Destroy(obj, t);
+        public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode = FindObjectsSortMode.None) where T : Object =>
+            Engine.objects.Where(g => g.InScene && g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().Where(c => !c.destroyed).ToArray();
     }
+
+    public enum FindObjectsSortMode { None, InstanceID }
 
     public sealed class GameObject : Object
     {

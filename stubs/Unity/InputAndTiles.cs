@@ -18,10 +18,18 @@ namespace UnityEngine.InputSystem
         {
             if (value != null)
             {
-                started?.Invoke(new CallbackContext { phase = InputActionPhase.Started, value = value });
-                performed?.Invoke(new CallbackContext { phase = InputActionPhase.Performed, value = value });
+                Call(started, new CallbackContext { phase = InputActionPhase.Started, value = value });
+                Call(performed, new CallbackContext { phase = InputActionPhase.Performed, value = value });
             }
-            if (release) canceled?.Invoke(new CallbackContext { phase = InputActionPhase.Canceled });
+            if (release) Call(canceled, new CallbackContext { phase = InputActionPhase.Canceled });
+        }
+
+        /// <summary>Each callback runs on its own; one that throws is logged, as the engine's input system does.</summary>
+        static void Call(Action<CallbackContext> callbacks, CallbackContext context)
+        {
+            foreach (Action<CallbackContext> callback in callbacks?.GetInvocationList() ?? new Delegate[0])
+                try { callback(context); }
+                catch (Exception e) { Debug.LogException(e); }
         }
 
         public struct CallbackContext
