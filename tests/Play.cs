@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>Starts the host as a user does and reaches into the loaded scene.</summary>
@@ -20,4 +21,20 @@ public static class Play
     }
 
     public static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
+
+    public static Transform Player => GameObject.Find("Player").transform;
+
+    /// <summary>Holds Move toward the point (the camera looks north) until the condition holds, then lets go.</summary>
+    public static void WalkTo(Host host, Vector3 point, System.Func<bool> until, float seconds = 10)
+    {
+        for (float t = 0; t < seconds && !until(); t += 0.05f)
+        {
+            Vector3 to = point - Player.position;
+            host.Run(FormattableString.Invariant($"press Move {to.x / to.magnitude} {to.z / to.magnitude}"));
+            host.Wait(0.05f);
+        }
+        host.Run("press Move 0 0");
+    }
+
+    public static Vector3 Centre(Room room) => LevelGeneration.TilePosToWorld((Vector3)room.position + (Vector3)room.rect.size / 2 - new Vector3(0.5f, 0.5f), -4);
 }
