@@ -36,5 +36,15 @@ public static class Play
         host.Run("press Move 0 0");
     }
 
+    /// <summary>Spawns an enemy kind of the floor (0 slime, 1 projectile slime, 2 skeleton) as a room does.</summary>
+    public static Character Spawn(Host host, int kind, Vector3 at)
+    {
+        GameObject enemy = UnityEngine.Object.Instantiate(Find<LevelGeneration>("Tilemap").enemies[kind], at, Quaternion.identity);
+        host.Wait(0.02f);
+        return enemy.GetComponent<Character>();
+    }
+
+    public static GameObject Rune(int index) => Find<LevelGeneration>("Tilemap").chests[0].GetComponent<Chest>().runeChances[index].item;
+
     public static Vector3 Centre(Room room) => LevelGeneration.TilePosToWorld((Vector3)room.position + (Vector3)room.rect.size / 2 - new Vector3(0.5f, 0.5f), -4);
 }
