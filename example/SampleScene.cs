@@ -81,6 +81,7 @@ public static partial class Scenes
         chargeUp.GetComponent<ChargeUp>().chargeTime = 0.6f;
         chargeUp.GetComponent<ChargeUp>().laserFire = laser;
         GameObject deflect = Prefab("Deflect", typeof(DeflectScript));
+        deflect.tag = "Projectile";
         deflect.Box(new Vector3(2, 3, 6), default, true);
         deflect.GetComponent<DeflectScript>().slimeDamage = Hit(10, 30);
         GameObject punch = Prefab("Punch", typeof(PunchHitbox));
@@ -287,7 +288,7 @@ public static partial class Scenes
         ui.inventory = Ui("Inventory", h);
         ui.maskInventory = MaskImage("MaskInventory", ui.inventory.transform).gameObject;
         ui.inventoryTexts = new[] { Text("InventoryName", ui.inventory.transform), Text("InventoryPotency", ui.inventory.transform), Text("InventoryStats", ui.inventory.transform) };
-        ui.runeBoxParent = Ui("RuneBoxes", ui.inventory.transform).transform;
+        ui.runeBoxParent = Ui("RuneBoxes", h).transform;
         ui.addRuneButton = Button("ApplyRune", ui.inventory.transform, ui.AddRune);
         ui.runeButtonText = (TextMeshProUGUI)Text("ApplyText", ui.addRuneButton.transform);
         ui.inventory.SetActive(false);

@@ -59,7 +59,7 @@ public class CombatTests
         b.transform.rotation = Quaternion.Euler(0, 90, 0);
         a.GetComponent<Rigidbody>().mass = 4;
         a.ProcessEvent(new HealthEvent { knockback = new Knockback { vector = new Vector3(0, 0, 3), relativeTo = KnockbackRelative.RelativeToDealer }, dealer = b, noIFrame = true });
-        host.Wait(0.02f);
+        host.Wait(0.04f);
         Assert.InRange(a.GetComponent<Rigidbody>().linearVelocity.x, 2.5f, 3);
         Assert.Equal(0, a.GetComponent<Rigidbody>().linearVelocity.z, 3);
 

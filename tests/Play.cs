@@ -46,5 +46,16 @@ public static class Play
 
     public static GameObject Rune(int index) => Find<LevelGeneration>("Tilemap").chests[0].GetComponent<Chest>().runeChances[index].item;
 
+    /// <summary>Drops a mask (0 fire, 1 bomb, 2 punch, 3 laser, 4 deflect) beside the player and takes it with Interact.</summary>
+    public static Mask TakeMask(Host host, int index, int potency = 100)
+    {
+        Mask mask = UnityEngine.Object.Instantiate(Find<MaskHandler>("Player").masks[index], Player.position + new Vector3(1, 0, 0), Quaternion.identity).GetComponent<Mask>();
+        mask.SetPotency(potency);
+        host.Wait(0.05f);
+        host.Run("press Interact");
+        host.Wait(0.05f);
+        return Find<MaskHandler>("Player").mask;
+    }
+
     public static Vector3 Centre(Room room) => LevelGeneration.TilePosToWorld((Vector3)room.position + (Vector3)room.rect.size / 2 - new Vector3(0.5f, 0.5f), -4);
 }
