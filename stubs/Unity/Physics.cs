@@ -173,7 +173,7 @@ namespace UnityEngine
 
 namespace UnityEngine.AI
 {
-    /// <summary>Walks its object straight to the destination at speed, on the ground plane.</summary>
+    /// <summary>Walks its object straight to the destination at speed, on the ground plane, turning it that way.</summary>
     public class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f;
@@ -201,6 +201,7 @@ namespace UnityEngine.AI
             }
             velocity = to.normalized * speed;
             transform.position += to.normalized * step;
+            transform.rotation = Quaternion.LookRotation(to);
         }
 
         void OnDisable()
