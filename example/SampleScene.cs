@@ -212,6 +212,7 @@ public static partial class Scenes
         Player player = playerObj.GetComponent<Player>();
         character.onDeathEvent.AddListener(player.OnDeathEvent);
         player.walkingPart = Obj("WalkParticles", playerObj.transform, new Vector3(0, -1, 0), typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+        Obj("Torch", playerObj.transform, new Vector3(0, 3, 0), typeof(LightFlicker)).Add<Light>(l => l.range = 12);
         player.dodgeVFX = Obj("DodgeVFX", playerObj.transform, null, typeof(VisualEffect)).GetComponent<VisualEffect>();
         MaskHandler maskHandler = playerObj.GetComponent<MaskHandler>();
         maskHandler.maskParent = Obj("Head", playerObj.transform, new Vector3(0, 0.8f, 0));

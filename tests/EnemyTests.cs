@@ -72,14 +72,14 @@ public class EnemyTests
         Assert.False(swing.isActive);
         for (int i = 0; i < 100 && !swing.isActive; i++) host.Wait(0.02f);
         Assert.Same(swing, brain.currentMove);
-        skeleton.Stun();
+        skeleton.ProcessEvent(new HealthEvent { postureDamage = 100, noIFrame = true });
         host.Wait(0.05f);
         Assert.Null(brain.currentMove);
         Assert.False(swing.isActive);
         Assert.InRange(brain.currentGlobalCD, 0.2f, 0.4f);
-        skeleton.UnStun();
-        host.Wait(0.1f);
+        host.Wait(1);
         Assert.False(swing.isActive);
+        skeleton.currentPosture = 0;
         for (int i = 0; i < 100 && !swing.isActive; i++) host.Wait(0.02f);
         Assert.True(swing.isActive);
         skeleton.Kill();

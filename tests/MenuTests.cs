@@ -50,3 +50,55 @@ public class MenuTests
         Assert.Null(GameObject.Find("LayerText"));
     }
 }
+
+public class CreditsAndPauseTests
+{
+    [Fact]
+    public void CreditsStepThroughTheSlidesWrappingAtBothEnds()
+    {
+        Host host = Play.Title();
+        host.Run("click wordle");
+        Assert.Null(GameObject.Find("wordle"));
+        host.Run("click Credits");
+        host.Wait(0.05f);
+        Assert.Equal("Credits", SceneManager.GetActiveScene().name);
+        var slides = Play.Find<Credits>("Credits").slides;
+        Assert.Equal(new[] { true, false, false, false }, slides.Select(s => s.activeSelf));
+        host.Run("click Right");
+        Assert.Equal(new[] { false, true, false, false }, slides.Select(s => s.activeSelf));
+        Assert.Contains(GameObject.Find("AudioManager").GetComponents<AudioSource>(), s => s.clip.name == "click");
+        host.Run("click Left");
+        host.Run("click Left");
+        Assert.Equal(new[] { false, false, false, true }, slides.Select(s => s.activeSelf));
+        host.Run("click Right");
+        Assert.True(slides[0].activeSelf);
+        host.Run("click Menu");
+        Assert.Equal("Title", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void PauseTogglesTheMenuAndStopsTimeUnlessRefused()
+    {
+        Host host = Play.Floor(40);
+        var time = Play.Find<TimeManager>("TimeManager");
+        host.Run("press Pause");
+        Assert.True(time.isPaused);
+        Assert.Equal(0, Time.timeScale);
+        host.Run("click Resume");
+        Assert.False(time.isPaused);
+        Assert.Null(GameObject.Find("PauseMenu"));
+        host.Run("press Pause");
+        host.Run("press Pause");
+        Assert.False(time.isPaused);
+        Assert.Equal(1, Time.timeScale);
+        Play.Find<Pause>("ScaleHUD").noPause = 1;
+        host.Run("press Pause");
+        Assert.False(time.isPaused);
+        Play.Find<Pause>("ScaleHUD").noPause = 0;
+        host.Run("press Pause");
+        host.Run("click Exit");
+        Assert.True(host.Quit);
+        host.Run("click Menu");
+        Assert.Equal("Title", SceneManager.GetActiveScene().name);
+    }
+}
