@@ -1,17 +1,10 @@
 // The host (not engine code): the three scenes and their prefabs, built in code as the engine's editor would hold them.
 // Art that is missing (sprites, materials, meshes) is a blank placeholder; numbers not in the scripts are the scene's.
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using TMPro;
-using Unity.AI.Navigation;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
-using UnityEngine.Tilemaps;
 using UnityEngine.UI;
-using UnityEngine.VFX;
 using static Build;
 
 public static partial class Scenes
