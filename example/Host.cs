@@ -91,7 +91,7 @@ public class Host
     static string Describe(StoredMaskData m) => m == null ? "none" :
         $"{m.maskName} {m.potency}% [{string.Join(", ", m.runes.Select(r => r == null || r.name == "" ? "-" : r.name))}]";
 
-    /// <summary>The floor as text, north up: # floor, = hallway, D door, S staircase, C chest, P player.</summary>
+    /// <summary>The floor as text, north up: # floor, = hallway, D open door, X shut door, S staircase, C chest, P player.</summary>
     public static string Map()
     {
         Tilemap map = GameObject.Find("Tilemap")?.GetComponent<Tilemap>();
@@ -106,7 +106,7 @@ public class Host
             {
                 var cell = new Vector3Int(x, y);
                 GameObject made = map.GetInstantiatedObject(cell);
-                char ch = map.GetTile(cell) == null ? ' ' : made != null && made.GetComponent<EndFloorTrigger>() ? 'S' : made != null ? 'D' : map.GetTile(cell) is RuleTile ? '=' : '#';
+                char ch = map.GetTile(cell) == null ? ' ' : made != null && made.GetComponent<EndFloorTrigger>() ? 'S' : made != null ? (made.GetComponentInChildren<Door>().bars.transform.localPosition.y > -2 ? 'X' : 'D') : map.GetTile(cell) is RuleTile ? '=' : '#';
                 if (LevelGeneration.rooms.Any(r => r.chestPos.HasValue && r.position + r.chestPos.Value == cell)) ch = 'C';
                 if (Mathf.Floor(p.x / 10) == x && Mathf.Floor(p.z / 10) == y) ch = 'P';
                 s.Append(ch);

@@ -21,6 +21,7 @@ public class AbilityTests
         Host host = Wearing(0, out Mask mask);
         Character player = Play.Find<Character>("Player");
         Character enemy = Play.Spawn(host, 2, Play.Player.position + new Vector3(6, 0, 0));
+        enemy.GetComponent<BaseEnemy>().enabled = false;
         float health = enemy.health;
         host.Run("press Ability");
         Assert.True(mask.activeAbility.isActive);
@@ -35,6 +36,10 @@ public class AbilityTests
         Assert.False(mask.activeAbility.isActive);
         host.Wait(0.8f);
         Assert.Equal(1f, Play.Find<UiManager>("HUD").maskGroup.alpha);
+        player.maskAbilityCooldown = 1;
+        Inventory.equippedMask.speedMult = 2;
+        host.Wait(0.25f);
+        Assert.Equal(0.5f, player.maskAbilityCooldown, 1);
     }
 
     [Fact]

@@ -47,6 +47,21 @@ public class LootTests
         Assert.Equal(4 * runes, Object.FindObjectsByType<Rune>().Length);
     }
 
+    [Theory]
+    [InlineData(75, 1, 0, 0)]
+    [InlineData(99, 1, 0.46f, 0)]
+    [InlineData(125, 0.58f, 0.58f, 0.58f)]
+    [InlineData(170, 0, 1, 0)]
+    [InlineData(171, 1, 1, 0)]
+    public void PotencyShowsInItsColourBand(int potency, float r, float g, float b)
+    {
+        Host host = Play.Floor(9);
+        Mask pickup = Object.Instantiate(Play.Find<MaskHandler>("Player").masks[3], Play.Player.position + new Vector3(1, 0, 0), Quaternion.identity).GetComponent<Mask>();
+        pickup.SetPotency(potency);
+        host.Wait(0.05f);
+        Assert.Equal(new Color(r, g, b), Play.Find<TMP_Text>("Potency").color);
+    }
+
     [Fact]
     public void TakingMasksEquipsThemKeepsOneHeldAndLeavesTheThirdSwappableWithSwap()
     {

@@ -179,6 +179,7 @@ namespace UnityEngine
             routines.Clear();
             doomed.Clear();
             Physics.Clear();
+            fixedClock = 0;
         }
     }
 }
