@@ -47,6 +47,7 @@ public static class Build
     {
         var b = Ui(name, parent).Add<Button>();
         b.onClick.AddListener(onClick);
+        Text("Label", b.transform, name);
         return b;
     }
 

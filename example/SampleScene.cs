@@ -291,7 +291,8 @@ public static partial class Scenes
         ui.inventoryTexts = new[] { Text("InventoryName", ui.inventory.transform), Text("InventoryPotency", ui.inventory.transform), Text("InventoryStats", ui.inventory.transform) };
         ui.runeBoxParent = Ui("RuneBoxes", h).transform;
         ui.addRuneButton = Button("ApplyRune", ui.inventory.transform, ui.AddRune);
-        ui.runeButtonText = (TextMeshProUGUI)Text("ApplyText", ui.addRuneButton.transform);
+        ui.runeButtonText = ui.addRuneButton.transform.Find("Label").GetComponent<TextMeshProUGUI>();
+        ui.runeButtonText.name = "ApplyText";
         ui.inventory.SetActive(false);
         GameObject runeBox = Engine.MakePrefab(Ui("RuneBox", null, typeof(Image), typeof(RuneButton)));
         runeBox.Add<Button>().onClick.AddListener(runeBox.GetComponent<RuneButton>().Pressed);
