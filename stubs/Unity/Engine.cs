@@ -74,7 +74,7 @@ namespace UnityEngine
         static void Broadcast(string name)
         {
             foreach (Behaviour b in Live())
-                if (b.started && b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) Send(b, name);
+                if (b.started && !b.destroyed && b.isActiveAndEnabled) Send(b, name);
         }
 
         static void RunStarts()
@@ -83,7 +83,7 @@ namespace UnityEngine
             {
                 again = false;
                 foreach (Behaviour b in Live())
-                    if (b.awoken && !b.started && b.enabled && !b.destroyed && b.gameObject.activeInHierarchy)
+                    if (b.awoken && !b.started && !b.destroyed && b.isActiveAndEnabled)
                     {
                         b.started = again = true;
                         Send(b, "Start");

@@ -12,8 +12,7 @@ namespace UnityEngine
     {
         public float fieldOfView = 60;
         public RenderTexture targetTexture;
-        public static Camera main => Engine.objects.Where(g => g.InScene && g.activeInHierarchy && g.CompareTag("MainCamera"))
-            .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+        public static Camera main => FindObjectsByType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
         float Aspect => (float)Screen.width / Screen.height;
         float Tan => (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
 

@@ -72,8 +72,7 @@ namespace UnityEngine
 
         internal static void Clear() => touching.Clear();
 
-        static List<Collider> Colliders() => Engine.objects.Where(g => g.InScene && g.activeInHierarchy)
-            .SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled && !c.destroyed).ToList();
+        static List<Collider> Colliders() => Object.FindObjectsByType<Collider>().Where(c => c.enabled).ToList();
 
         static bool Overlap((Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b) =>
             a.min.x < b.max.x && b.min.x < a.max.x && a.min.y < b.max.y && b.min.y < a.max.y && a.min.z < b.max.z && b.min.z < a.max.z;
@@ -81,8 +80,8 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             var colliders = Colliders();
-            var statics = colliders.Where(c => !c.isTrigger && c.attachedRigidbody == null).ToList();
-            foreach (Rigidbody body in Engine.objects.Where(g => g.InScene && g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToList())
+            var walls = colliders.Where(c => !c.isTrigger && c.attachedRigidbody == null).Select(c => c.Bounds()).ToList();
+            foreach (Rigidbody body in Object.FindObjectsByType<Rigidbody>())
             {
                 if (body.destroyed || body.isKinematic) continue;
                 Vector3 v = body.linearVelocity + body.pendingVelocity + body.pendingAcceleration * dt;
@@ -97,10 +96,9 @@ namespace UnityEngine
                 body.transform.position += v * dt;
                 body.grounded = false;
                 foreach (Collider own in body.gameObject.components.OfType<Collider>().Where(c => c.enabled && !c.isTrigger))
-                    foreach (Collider wall in statics)
+                    foreach (var b in walls)
                     {
                         var a = own.Bounds();
-                        var b = wall.Bounds();
                         if (!Overlap(a, b)) continue;
                         float[] push = { b.max.x - a.min.x, a.max.x - b.min.x, b.max.y - a.min.y, a.max.y - b.min.y, b.max.z - a.min.z, a.max.z - b.min.z };
                         int axis = Array.IndexOf(push, push.Min());
@@ -112,7 +110,7 @@ namespace UnityEngine
                     }
                 body.linearVelocity = v;
             }
-            Triggers(Colliders());
+            Triggers(colliders);
         }
 
         static void Triggers(List<Collider> colliders)

@@ -69,6 +69,10 @@ namespace UnityEngine
         static bool IsPlainClass(Type t) => t.IsClass && !t.IsAbstract && t != typeof(string) && !t.IsArray && !typeof(Object).IsAssignableFrom(t)
             && t.GetConstructor(Type.EmptyTypes) != null && IsSerializedType(t);
 
+        /// <summary>A serialized value with fields of its own: a [Serializable] struct or class of the scripts.</summary>
+        static bool HasOwnFields(Type t) => !t.IsPrimitive && !t.IsEnum && t != typeof(string) && !typeof(Object).IsAssignableFrom(t)
+            && !typeof(IList).IsAssignableFrom(t) && t.Assembly != engine;
+
         static FieldInfo[] Fields(Type type)
         {
             if (fieldCache.TryGetValue(type, out var cached)) return cached;
@@ -102,7 +106,7 @@ namespace UnityEngine
                     return list;
             }
             Type t = v.GetType();
-            if (t.IsPrimitive || t.IsEnum || t.Assembly == engine) return v;
+            if (!HasOwnFields(t)) return v;
             object copy = t.IsValueType ? v : Activator.CreateInstance(t);
             CopyFields(v, copy, map);
             return copy;
@@ -130,11 +134,11 @@ namespace UnityEngine
                     for (int i = 0; i < a.Length; i++)
                     {
                         object item = a.GetValue(i) ?? (e == typeof(string) ? "" : IsPlainClass(e) ? Activator.CreateInstance(e) : null);
-                        if (item != null && !(item is string) && !(item is Object) && !e.IsPrimitive && !e.IsEnum && e.Assembly != engine) Fill(item, depth + 1);
+                        if (item != null && HasOwnFields(e)) Fill(item, depth + 1);
                         a.SetValue(item, i);
                     }
                 }
-                else if (!(v is string) && !(v is Object) && !(v is UnityEventBase) && !(v is IList) && !t.IsPrimitive && !t.IsEnum && t.Assembly != engine)
+                else if (HasOwnFields(t))
                 {
                     Fill(v, depth + 1);
                     if (t.IsValueType) f.SetValue(target, v);
