@@ -26,12 +26,11 @@ public static partial class Scenes
         Actions[action].canceled += method;
     }
 
-    static Interaction Interactable(GameObject g, UnityAction onInteract, UnityAction onShown, UnityAction onHidden, float distance = 5)
+    static Interaction Interactable(GameObject g, UnityAction onInteract, UnityAction onShown, UnityAction onHidden)
     {
         return g.Add<Interaction>(i =>
         {
             i.inputAction = Ref("Interact");
-            i.interactDistance = distance;
             i.onInteract.AddListener(onInteract);
             i.onShown.AddListener(onShown);
             i.onHidden.AddListener(onHidden);
