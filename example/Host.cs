@@ -106,7 +106,8 @@ public class Host
             {
                 var cell = new Vector3Int(x, y);
                 GameObject made = map.GetInstantiatedObject(cell);
-                char ch = map.GetTile(cell) == null ? ' ' : made != null && made.GetComponent<EndFloorTrigger>() ? 'S' : made != null ? (made.GetComponentInChildren<Door>().bars.transform.localPosition.y > -2 ? 'X' : 'D') : map.GetTile(cell) is RuleTile ? '=' : '#';
+                Door door = made?.GetComponentInChildren<Door>();
+                char ch = map.GetTile(cell) == null ? ' ' : made != null && made.GetComponent<EndFloorTrigger>() ? 'S' : door != null ? (door.bars.transform.localPosition.y > -2 ? 'X' : 'D') : map.GetTile(cell).name == "Hall" ? '=' : '#';
                 if (LevelGeneration.rooms.Any(r => r.chestPos.HasValue && r.position + r.chestPos.Value == cell)) ch = 'C';
                 if (Mathf.Floor(p.x / 10) == x && Mathf.Floor(p.z / 10) == y) ch = 'P';
                 s.Append(ch);

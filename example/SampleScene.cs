@@ -192,12 +192,20 @@ public static partial class Scenes
         GameObject roomTrigger = Prefab("RoomTrigger", typeof(RoomTrigger));
         roomTrigger.layer = 2;
         roomTrigger.Box(Vector3.one, default, true);
-        GameObject door = Prefab("DoorTile");
-        Door doorScript = Obj("Door", door.transform, null, typeof(Door)).GetComponent<Door>();
-        doorScript.bars = Obj("Bars", doorScript.transform, new Vector3(0, -2.2f, 0));
-        doorScript.bars.Box(new Vector3(10, 2, 10), new Vector3(0, -4, 0));
-        GameObject stairs = Prefab("Staircase", typeof(EndFloorTrigger));
-        stairs.Box(new Vector3(8, 4, 8), new Vector3(0, -4, 0), true);
+        GameObject Door(int sides)
+        {
+            GameObject door = Prefab("DoorTile");
+            Door doorScript = Obj("Door", door.transform, null, typeof(Door)).GetComponent<Door>();
+            doorScript.bars = Obj("Bars", doorScript.transform, new Vector3(0, -2.2f, 0));
+            doorScript.bars.Box(new Vector3(10, 2, 10), new Vector3(0, -4, 0));
+            return Walls(door, sides);
+        }
+        GameObject Stairs(int sides)
+        {
+            GameObject stairs = Prefab("Staircase", typeof(EndFloorTrigger));
+            stairs.Box(new Vector3(8, 4, 8), new Vector3(0, -4, 0), true);
+            return Walls(stairs, sides);
+        }
 
         // The player.
         GameObject playerObj = Obj("Player", null, new Vector3(15, -4, 15), typeof(Rigidbody), typeof(MeshRenderer), typeof(Animator),
@@ -301,19 +309,27 @@ public static partial class Scenes
         // The floor.
         GameObject tilemapObj = Obj("Tilemap", null, Vector3.zero, typeof(Tilemap), typeof(NavMeshSurface));
         tilemapObj.GetComponent<Tilemap>().cellSize = new Vector3(10, 10, 0);
-        var floorTile = new Tile { name = "Floor" };
+        var floorTile = new TileScript { name = "Floor" };
+        floorTile.tileDefault = floorTile;
         var hallTile = new TileScript { name = "Hall", tileDefault = floorTile };
-        void Rule(GameObject made, params (int x, int y, int code)[] neighbours) => hallTile.m_TilingRules.Add(new RuleTile.TilingRule
+        void Rule(TileScript tile, GameObject made, params (int x, int y, int code)[] neighbours) => tile.m_TilingRules.Add(new RuleTile.TilingRule
         {
             m_GameObject = made,
             m_Neighbors = neighbours.Select(n => n.code).ToList(),
             m_NeighborPositions = neighbours.Select(n => new Vector3Int(n.x, n.y)).ToList()
         });
         const int Null = TileScript.Neighbor.Null, NotNull = TileScript.Neighbor.NotNull;
-        Rule(door, (-1, 0, NotNull), (1, 0, NotNull), (0, 1, Null), (0, -1, Null));
-        Rule(door, (0, 1, NotNull), (0, -1, NotNull), (-1, 0, Null), (1, 0, Null));
-        foreach (var (x, y) in new[] { (0, 1), (1, 0), (0, -1), (-1, 0) })
-            Rule(stairs, (x, y, NotNull), (-x, -y, Null), (y, x, Null), (-y, -x, Null));
+        // A floor cell walls off each side whose neighbour cell is empty (bit i is the side LevelGeneration.directions[i]).
+        for (int sides = 1; sides < 16; sides++)
+            Rule(floorTile, Walls(Prefab("FloorWalls"), sides), Enumerable.Range(0, 4)
+                .Select(i => (LevelGeneration.directions[i].x, LevelGeneration.directions[i].y, (sides >> i & 1) == 1 ? Null : NotNull)).ToArray());
+        Rule(hallTile, Door(0b0101), (-1, 0, NotNull), (1, 0, NotNull), (0, 1, Null), (0, -1, Null));
+        Rule(hallTile, Door(0b1010), (0, 1, NotNull), (0, -1, NotNull), (-1, 0, Null), (1, 0, Null));
+        for (int i = 0; i < 4; i++)
+        {
+            var (x, y) = (LevelGeneration.directions[i].x, LevelGeneration.directions[i].y);
+            Rule(hallTile, Stairs(0b1111 & ~(1 << i)), (x, y, NotNull), (-x, -y, Null), (y, x, Null), (-y, -x, Null));
+        }
         tilemapObj.Add<LevelGeneration>(l =>
         {
             l.tile = floorTile;
@@ -325,6 +341,18 @@ public static partial class Scenes
             l.chests = chests;
             l.tutorials = tutorial;
         });
+    }
+
+    /// <summary>Gives a tile object a static wall box, 10 high, along each side of its cell that the bits name.</summary>
+    static GameObject Walls(GameObject tileObject, int sides)
+    {
+        for (int i = 0; i < 4; i++)
+        {
+            Vector3Int d = LevelGeneration.directions[i];
+            if ((sides >> i & 1) == 1)
+                Obj("Wall", tileObject.transform, new Vector3(d.x, 0, d.y) * 4.5f).Box(d.x == 0 ? new Vector3(10, 10, 1) : new Vector3(1, 10, 10));
+        }
+        return tileObject;
     }
 
     /// <summary>The room templates in Assets/Sprites/Rooms, in name order; the first is the start room.</summary>

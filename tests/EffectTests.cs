@@ -52,11 +52,11 @@ public class EffectTests
             Assert.InRange(torch.color.g, 0.3f, 0.5f);
         }
 
-        Character slime = Play.Spawn(host, 0, new Vector3(50, -4, 50));
+        Character slime = Play.Spawn(host, 0, new Vector3(45, -4, 45));
         host.Wait(0.05f);
-        Assert.Equal(new Vector3(50, 10, 50), slime.transform.Find("Minimap").position);
+        Assert.Equal(new Vector3(45, 10, 45), slime.transform.Find("Minimap").position);
         VisualEffect spawn = Object.FindObjectsByType<SetStubby>().Single().GetComponent<VisualEffect>();
-        Assert.Equal(new Vector3(50, -5, 50), spawn.GetVector3("Stubby"));
+        Assert.Equal(new Vector3(45, -5, 45), spawn.GetVector3("Stubby"));
 
         host.Run("mouse 960 540");
         Assert.Equal(new Vector2(192, 108), Play.Find<RectTransform>("Cursor").anchoredPosition);

@@ -23,6 +23,12 @@ public class FloorFightTests
         Assert.All(room.doors, d => Assert.Equal(0f, d.bars.transform.localPosition.y));
         Assert.True(room.chest.locked);
         Assert.True(level.floorAudioSource2.volume > level.floorAudioSource.volume);
+        host.Run("press Move 1 0");
+        host.Wait(4);
+        host.Run("press Move 0 0");
+        Vector3 at = Play.Player.position;
+        Assert.InRange(at.x, room.position.x * 10, (room.position.x + room.rect.width) * 10);
+        Assert.InRange(at.z, room.position.y * 10, (room.position.y + room.rect.height) * 10);
 
         foreach (Character enemy in enemies) enemy.Kill();
         host.Wait(3);
