@@ -88,7 +88,7 @@ public static partial class Scenes
         punch.GetComponent<PunchHitbox>().damageEvent = Hit(12, 25, new Vector3(0, 3, 15));
         GameObject sword = Prefab("Sword", typeof(Sword));
         sword.Box(new Vector3(3, 2, 3), new Vector3(0, 0, 1.5f), true);
-        sword.GetComponent<Sword>().damageEvent = Hit(10, 20, new Vector3(0, 0, 5));
+        sword.GetComponent<Sword>().damageEvent = Hit(10, 40, new Vector3(0, 0, 5));
         sword.GetComponent<Sword>().modelScale = Vector3.one;
         Obj("Model", sword.transform, null, typeof(MeshRenderer));
 
@@ -173,6 +173,9 @@ public static partial class Scenes
         slime.Add<Slime>(s => s.moveset.Add(slime.GetComponent<SlimeMove>()));
         GameObject hitbox = Obj("Hitbox", slime.transform, null, typeof(SlimeHitbox));
         hitbox.Box(new Vector3(1.6f, 1.6f, 1.6f), default, true);
+        // Enemy hitboxes lie on layer 3, which LaserShoot's ray (layers 0-2) leaves out, so the beam reaches the body.
+        hitbox.layer = 3;
+        hitbox.tag = "Enemy";
         hitbox.GetComponent<SlimeHitbox>().damageEvent = Hit(8, 0, new Vector3(0, 2, 6));
         GameObject shooter = Enemy("ProjectileSlime", 16, 6, 1.2f);
         shooter.Add<ProjectileSlimeShoot>(s => s.bullet = bullet);
@@ -183,6 +186,7 @@ public static partial class Scenes
         GameObject blade = Obj("SwordHitbox", skeleton.transform, null, typeof(SkeleHitbox));
         blade.Box(new Vector3(2, 2, 2), new Vector3(0, 0, 1.2f), true);
         blade.GetComponent<SkeleHitbox>().damageEvent = Hit(10, 0, new Vector3(0, 2, 8));
+        blade.layer = 3;
         blade.SetActive(false);
         GameObject bladeModel = Obj("SwordModel", skeleton.transform, null, typeof(MeshRenderer));
         bladeModel.SetActive(false);

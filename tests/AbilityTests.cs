@@ -84,7 +84,8 @@ public class AbilityTests
     {
         Host host = Wearing(3, out Mask mask);
         Player player = Play.Find<Player>("Player");
-        Character enemy = Play.Spawn(host, 2, Play.Player.position + new Vector3(5, 0, 0));
+        Character enemy = Play.Spawn(host, 0, Play.Player.position + Play.Player.forward * 5);
+        enemy.GetComponent<BaseEnemy>().enabled = false;
         float health = enemy.health;
         host.Run("press Ability");
         Assert.Equal(1, player.noDodge);

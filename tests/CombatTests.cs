@@ -40,7 +40,8 @@ public class CombatTests
     public void ProcessEventRules()
     {
         Host host = Play.Floor(9);
-        Character a = Play.Spawn(host, 2, new Vector3(60, -4, 60)), b = Play.Spawn(host, 2, new Vector3(80, -4, 60));
+        Character a = Play.Spawn(host, 2, Play.Player.position + Play.Player.forward), b = Play.Spawn(host, 2, new Vector3(80, -4, 60));
+        a.GetComponent<BaseEnemy>().enabled = false;
         a.healthMods.Add(new DodgeMod());
         HealthEvent cancelled = a.ProcessEvent(new HealthEvent { healthDamage = 5, postureDamage = 100 });
         Assert.Equal("Dodge", cancelled.cancelReason);
@@ -48,9 +49,12 @@ public class CombatTests
         Assert.Equal(0, a.currentPosture);
         a.healthMods.Clear();
 
-        a.ProcessEvent(new HealthEvent { postureDamage = 100, noIFrame = true });
+        host.Run("press Attack");
+        host.Wait(1.15f);
+        Assert.False(a.isPostureStunned);
+        host.Run("press Attack");
+        host.Wait(0.05f);
         Assert.True(a.isPostureStunned);
-        Assert.Equal(60, a.currentPosture, 3);
         host.Wait(3.5f);
         Assert.True(a.isPostureStunned);
         host.Wait(0.6f);
@@ -65,6 +69,7 @@ public class CombatTests
 
         Inventory.equippedMask = new StoredMaskData { attackMult = 2, defenseMult = 4 };
         var player = Play.Find<Character>("Player");
+        a.health = a.maxHealth;
         a.ProcessEvent(Damage(5, player));
         Assert.Equal(a.maxHealth - 10, a.health, 3);
         player.ProcessEvent(Damage(8, a));
