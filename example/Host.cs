@@ -37,6 +37,15 @@ public class Host
     {
         string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (w.Length == 0) return "";
+        try { return Run(w); }
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+        {
+            return $"{w[0]}: {(e is IndexOutOfRangeException ? "a value is missing" : e.Message)}\n";
+        }
+    }
+
+    string Run(string[] w)
+    {
         switch (w[0])
         {
             case "scene": SceneManager.LoadScene(w[1]); Engine.Tick(Frame); Engine.Tick(Frame); return "";
@@ -61,7 +70,8 @@ public class Host
                 Engine.Tick(Frame);
                 return "";
             case "click":
-                Button button = UnityEngine.Object.FindObjectsByType<Button>().FirstOrDefault(b => b.name == w[1] && b.isActiveAndEnabled && b.interactable);
+                Button button = UnityEngine.Object.FindObjectsByType<Button>().Where(b => b.name == w[1] && b.isActiveAndEnabled && b.interactable)
+                    .ElementAtOrDefault(w.Length > 2 ? int.Parse(w[2]) - 1 : 0);
                 if (button == null) return $"no button {w[1]} on screen\n";
                 button.onClick.Invoke();
                 Engine.Tick(Frame);
@@ -95,7 +105,7 @@ public class Host
     public static string Map()
     {
         Tilemap map = GameObject.Find("Tilemap")?.GetComponent<Tilemap>();
-        if (map == null) return "no floor here\n";
+        if (map == null || !map.cells.Any()) return "no floor here\n";
         var cells = map.cells.ToList();
         int x0 = cells.Min(c => c.x), x1 = cells.Max(c => c.x), y0 = cells.Min(c => c.y), y1 = cells.Max(c => c.y);
         Vector3 p = GameObject.Find("Player").transform.position;

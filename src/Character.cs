@@ -285,7 +285,6 @@ public class Character : MonoBehaviour
         isAlive = false;
         health = 0;
         onDeathEvent.Invoke();
-        Room.enemiesAlive--;
         // Range(0,100) yields 0–99 and the test is <=, so a chance of 1 succeeds on 0 or 1 (2 in
         // 100).
         if(dropHeartChance > 0 && Random.Range(0, 100) <= dropHeartChance){
@@ -329,6 +328,7 @@ public class Character : MonoBehaviour
             }
         }
         if(tag != "Player"){
+            Room.enemiesAlive--;
             LevelGeneration.playerKills++;
         }
     }

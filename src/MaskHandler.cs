@@ -40,13 +40,13 @@ public class MaskHandler : MonoBehaviour
         }
         GameObject inst = Instantiate(masks[maskPickup.maskIndex], maskParent.transform);
         mask = inst.GetComponent<Mask>();
-        // The stored potency is copied, then rune bonuses are added on top, along with their stat
+        // The base potency is copied, then rune bonuses are added on top, along with their stat
         // multipliers.
         mask.basePotency = maskPickup.basePotency;
         mask.potencySet = true;
         mask.maskIndex = maskPickup.maskIndex;
         mask.runes = maskPickup.runes;
-        mask.potency = maskPickup.potency;
+        mask.potency = maskPickup.basePotency;
         for(int i = 0; i < 4; i++){
             // Assumes exactly four rune slots, with an empty name marking an empty slot.
             if(mask.runes[i].name != ""){

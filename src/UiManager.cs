@@ -381,8 +381,9 @@ public class UiManager : MonoBehaviour
 
             UpdateInventory();
             // Both the HUD and the inventory mask are refreshed, and UpdateMask also recalculates
-            // the stats.
+            // the stats; the worn mask then takes the new potency.
             UpdateMask(maskMain.gameObject, Inventory.equippedMask);
+            player.GetComponent<MaskHandler>().mask.potency = Inventory.equippedMask.potency;
         }
     }
 

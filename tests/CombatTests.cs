@@ -136,8 +136,10 @@ public class CombatTests
     {
         Host host = Play.Floor(13);
         LevelGeneration.playerKills = 1;
+        Room.enemiesAlive = 1;
         host.Run("key LeftShift+K");
         Assert.False(Play.Find<Character>("Player").isAlive);
+        Assert.Equal(1, Room.enemiesAlive);
         Assert.Equal(1, PlayerPrefs.GetInt("HighestLayer"));
         Assert.Equal(1, PlayerPrefs.GetInt("HighestKills"));
         host.Wait(5);

@@ -102,6 +102,12 @@ public class LootTests
         host.Run("press Ability");
         host.Run("press Swap");
         Assert.Equal("Fire Mask", Inventory.equippedMask.maskName);
+        // Taking the Bomber Mask leaves the Fire Mask, rune and all, in its place; taking that back counts the rune once.
+        host.Run("press Interact");
+        host.Wait(0.05f);
+        host.Run("press Interact");
+        Assert.Equal("Fire Mask", Inventory.equippedMask.maskName);
+        Assert.Equal(100, handler.mask.potency);
     }
 
     [Fact]
@@ -125,15 +131,17 @@ public class LootTests
         var texts = Play.Find<UiManager>("HUD").inventoryTexts;
         Assert.Equal("100% potency ", texts[1].text);
         Assert.Contains("Attack multiplier: 1<color=#00FF00> +0.25</color>", texts[2].text);
+        host.Run("click RuneBox(Clone) 2");
+        Assert.Equal("100% potency <color=#00FF00> +25</color>", texts[1].text);
         host.Run("click ApplyRune");
-        Assert.Equal("Rune of Might", Inventory.equippedMask.runes[0].name);
-        Assert.Equal(1.25f, Inventory.equippedMask.attackMult);
-        Assert.Equal("Rune of Power", Inventory.runes.Single().name);
+        Assert.Equal("Rune of Power", Inventory.equippedMask.runes[0].name);
+        Assert.Equal(125, Inventory.equippedMask.potency);
+        Assert.Equal(125, Play.Find<MaskHandler>("Player").mask.potency);
+        Assert.Equal("Rune of Might", Inventory.runes.Single().name);
         Assert.Single(GameObject.Find("RuneBoxes").transform.Cast<Transform>());
         for (int i = 1; i < 4; i++) Inventory.equippedMask.runes[i] = new RuneData { name = "Filler", rarity = 1 };
         host.Run("click RuneBox(Clone)");
         Assert.Equal("Mask Full", Play.Find<TMP_Text>("ApplyText").text);
-        Assert.Equal("100% potency <color=#00FF00> +25</color>", texts[1].text);
         host.Run("press Inventory");
         host.Wait(0.05f);
         Assert.False(GameObject.Find("Inventory"));

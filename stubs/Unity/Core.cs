@@ -347,7 +347,11 @@ namespace UnityEngine.SceneManagement
         internal static string pending;
         /// <summary>Host: the code that builds the scene registered under this name.</summary>
         public static void Register(string name, Action build) => scenes[name] = build;
-        public static void LoadScene(string name) => pending = name;
+        public static void LoadScene(string name)
+        {
+            if (scenes.ContainsKey(name)) pending = name;
+            else Debug.LogError($"Scene '{name}' couldn't be loaded: no scene is registered under that name.");
+        }
         public static Scene GetActiveScene() => new Scene { name = active };
         internal static void LoadPending()
         {
