@@ -196,19 +196,19 @@ public static partial class Scenes
         GameObject roomTrigger = Prefab("RoomTrigger", typeof(RoomTrigger));
         roomTrigger.layer = 2;
         roomTrigger.Box(Vector3.one, default, true);
-        GameObject Door(int sides)
+        GameObject Door()
         {
             GameObject door = Prefab("DoorTile");
             Door doorScript = Obj("Door", door.transform, null, typeof(Door)).GetComponent<Door>();
             doorScript.bars = Obj("Bars", doorScript.transform, new Vector3(0, -2.2f, 0));
             doorScript.bars.Box(new Vector3(10, 2, 10), new Vector3(0, -4, 0));
-            return Walls(door, sides);
+            return door;
         }
-        GameObject Stairs(int sides)
+        GameObject Stairs()
         {
             GameObject stairs = Prefab("Staircase", typeof(EndFloorTrigger));
             stairs.Box(new Vector3(8, 4, 8), new Vector3(0, -4, 0), true);
-            return Walls(stairs, sides);
+            return stairs;
         }
 
         // The player.
@@ -316,24 +316,18 @@ public static partial class Scenes
         var floorTile = new TileScript { name = "Floor" };
         floorTile.tileDefault = floorTile;
         var hallTile = new TileScript { name = "Hall", tileDefault = floorTile };
-        void Rule(TileScript tile, GameObject made, params (int x, int y, int code)[] neighbours) => tile.m_TilingRules.Add(new RuleTile.TilingRule
+        // Each rule names all four neighbours: those on the sides whose bits are set must be empty (Null), the others laid
+        // (NotNull), and the rule's object is walled on those empty sides (bit i is the side LevelGeneration.directions[i]).
+        void Rule(TileScript tile, GameObject made, int emptySides) => tile.m_TilingRules.Add(new RuleTile.TilingRule
         {
-            m_GameObject = made,
-            m_Neighbors = neighbours.Select(n => n.code).ToList(),
-            m_NeighborPositions = neighbours.Select(n => new Vector3Int(n.x, n.y)).ToList()
+            m_GameObject = Walls(made, emptySides),
+            m_Neighbors = Enumerable.Range(0, 4).Select(i => (emptySides >> i & 1) == 1 ? TileScript.Neighbor.Null : TileScript.Neighbor.NotNull).ToList(),
+            m_NeighborPositions = LevelGeneration.directions.Take(4).ToList()
         });
-        const int Null = TileScript.Neighbor.Null, NotNull = TileScript.Neighbor.NotNull;
-        // A floor cell walls off each side whose neighbour cell is empty (bit i is the side LevelGeneration.directions[i]).
-        for (int sides = 1; sides < 16; sides++)
-            Rule(floorTile, Walls(Prefab("FloorWalls"), sides), Enumerable.Range(0, 4)
-                .Select(i => (LevelGeneration.directions[i].x, LevelGeneration.directions[i].y, (sides >> i & 1) == 1 ? Null : NotNull)).ToArray());
-        Rule(hallTile, Door(0b0101), (-1, 0, NotNull), (1, 0, NotNull), (0, 1, Null), (0, -1, Null));
-        Rule(hallTile, Door(0b1010), (0, 1, NotNull), (0, -1, NotNull), (-1, 0, Null), (1, 0, Null));
-        for (int i = 0; i < 4; i++)
-        {
-            var (x, y) = (LevelGeneration.directions[i].x, LevelGeneration.directions[i].y);
-            Rule(hallTile, Stairs(0b1111 & ~(1 << i)), (x, y, NotNull), (-x, -y, Null), (y, x, Null), (-y, -x, Null));
-        }
+        for (int sides = 1; sides < 16; sides++) Rule(floorTile, Prefab("FloorWalls"), sides);
+        Rule(hallTile, Door(), 0b0101);
+        Rule(hallTile, Door(), 0b1010);
+        for (int i = 0; i < 4; i++) Rule(hallTile, Stairs(), 0b1111 & ~(1 << i));
         tilemapObj.Add<LevelGeneration>(l =>
         {
             l.tile = floorTile;
