@@ -28,6 +28,14 @@ public class PlayerTests
         host.Run("press Move 0 1");
         host.Wait(0.5f);
         Assert.Equal(15f, body.linearVelocity.z, 2);
+
+        host.Run("press Move 1 1");
+        host.Wait(2);
+        Assert.Equal(28.5f, player.transform.position.x, 1);
+        host.Run("press Move -1 1");
+        host.Wait(1.5f);
+        Assert.True(player.transform.position.x < 19);
+        Assert.Equal(28.5f, player.transform.position.z, 0.1f);
     }
 
     [Fact]

@@ -77,6 +77,11 @@ namespace UnityEngine
         static bool Overlap((Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b) =>
             a.min.x < b.max.x && b.min.x < a.max.x && a.min.y < b.max.y && b.min.y < a.max.y && a.min.z < b.max.z && b.min.z < a.max.z;
 
+        // The volume two boxes share: a body is pushed out of the box it overlaps most first, so boxes side by side hold it as one wall.
+        static float Shared((Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b) =>
+            Math.Max(0, Math.Min(a.max.x, b.max.x) - Math.Max(a.min.x, b.min.x)) * Math.Max(0, Math.Min(a.max.y, b.max.y) - Math.Max(a.min.y, b.min.y))
+            * Math.Max(0, Math.Min(a.max.z, b.max.z) - Math.Max(a.min.z, b.min.z));
+
         internal static void Step(float dt)
         {
             var colliders = Colliders();
@@ -96,7 +101,9 @@ namespace UnityEngine
                 body.transform.position += v * dt;
                 body.grounded = false;
                 foreach (Collider own in body.gameObject.components.OfType<Collider>().Where(c => c.enabled && !c.isTrigger))
-                    foreach (var b in walls)
+                {
+                    var start = own.Bounds();
+                    foreach (var b in walls.OrderByDescending(b => Shared(start, b)))
                     {
                         var a = own.Bounds();
                         if (!Overlap(a, b)) continue;
@@ -108,6 +115,7 @@ namespace UnityEngine
                         if (into < 0) v -= dir * into;
                         if (axis == 2) body.grounded = true;
                     }
+                }
                 body.linearVelocity = v;
             }
             Triggers(colliders);
