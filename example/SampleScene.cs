@@ -169,7 +169,7 @@ public static partial class Scenes
             return g;
         }
         GameObject slime = Enemy("Slime", 20, 6, 1.2f);
-        slime.Add<SlimeMove>(m => m.jumpPower = 200);
+        slime.Add<SlimeMove>(m => m.jumpPower = 4);
         slime.Add<Slime>(s => s.moveset.Add(slime.GetComponent<SlimeMove>()));
         GameObject hitbox = Obj("Hitbox", slime.transform, null, typeof(SlimeHitbox));
         hitbox.Box(new Vector3(1.6f, 1.6f, 1.6f), default, true);

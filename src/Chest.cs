@@ -40,9 +40,9 @@ public class Chest : MonoBehaviour
     {
         if(interact.isCurrentlyShown){
             Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position + hudOffset);
-            // The screen position is shifted to a centre origin for the HUD anchor; note that only
-            // the half-screen offset is divided by scaleFactor.
-            interactHUD.GetComponent<RectTransform>().anchoredPosition = screenPos - (new Vector3(Screen.width, Screen.height)/2)/canvas.scaleFactor;
+            // The screen position is shifted to a centre origin for the HUD anchor and divided by
+            // scaleFactor into canvas units.
+            interactHUD.GetComponent<RectTransform>().anchoredPosition = (screenPos - new Vector3(Screen.width, Screen.height)/2)/canvas.scaleFactor;
             SetText();
         }
     }

@@ -44,10 +44,12 @@ public class Interaction : MonoBehaviour
     }
 
     /// <summary>
-    /// Hides the prompt before leaving. The removal tolerates a handler that is already gone.
+    /// Hides the prompt and stops listening before leaving. The removal tolerates a handler that is
+    /// already gone.
     /// </summary>
     void OnDestroy(){
         onHidden.Invoke();
+        inputAction.action.started -= InteractEvent;
         try
         {
             interactHandler.interactions.Remove(this);

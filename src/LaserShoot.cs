@@ -43,15 +43,15 @@ public class LaserShoot : MonoBehaviour
         player.GetComponent<Transform>().rotation = Quaternion.Slerp(transform.localRotation, player.GetMouseRotation(), Time.deltaTime * 0.4f);
 
         var dist = 50f;
-        // Layer mask 7 picks layers 0, 1 and 2. The collider is stretched to the hit distance,
-        // with its center at half of it.
+        // Layer mask 7 picks layers 0, 1 and 2. The collider is stretched to the hit distance, or
+        // 50 when nothing is hit, with its center at half of it.
         if (Physics.Raycast(new Ray(transform.position, transform.forward), out var hit, 100, 7))
         {
             dist = hit.distance;
-            bx.center = new Vector3(bx.center.x, 0f, dist / 2f);
-            bx.size = new Vector3(bx.size.x, bx.size.y, dist);
-            transform.localScale = new Vector3(originalScale.x * 2f, originalScale.y * 2f, transform.localScale.z);
         }
+        bx.center = new Vector3(bx.center.x, 0f, dist / 2f);
+        bx.size = new Vector3(bx.size.x, bx.size.y, dist);
+        transform.localScale = new Vector3(originalScale.x * 2f, originalScale.y * 2f, transform.localScale.z);
     }
 
     private void OnTriggerStay(Collider other)

@@ -44,9 +44,9 @@ public class Mask : MonoBehaviour
 			activeAbility.ActiveUpdate(Time.fixedDeltaTime);
 		}
 
-		// activeAbility must be set. The shared static flag greys out the HUD mask while its
-		// ability can't be used.
-		coolingDown = !activeAbility.CanActivate();
+		// activeAbility must be set. The shared static flag greys out the HUD mask while the worn
+		// mask's ability can't be used; masks lying in the world leave it alone.
+		if (GetComponentInParent<MaskHandler>()) coolingDown = !activeAbility.CanActivate();
 	}
 
 	public bool IsAbilityActive()

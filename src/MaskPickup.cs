@@ -52,7 +52,7 @@ public class MaskPickup : MonoBehaviour
             // Screen points start at the bottom-left, but the anchored position is relative to the
             // canvas centre, so half the screen size is subtracted and the result divided by the
             // scale factor; at 1920x1080 and scale 1, a point at (960, 540) maps to (0, 0).
-            pickupHUD.GetComponent<RectTransform>().anchoredPosition = posObj - ((new Vector3(Screen.width, Screen.height, 0) / 2) / canvas.scaleFactor);
+            pickupHUD.GetComponent<RectTransform>().anchoredPosition = (posObj - new Vector3(Screen.width, Screen.height, 0) / 2) / canvas.scaleFactor;
         }
     }
 

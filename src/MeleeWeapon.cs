@@ -74,10 +74,11 @@ public abstract class MeleeWeapon : MonoBehaviour
     {
         if (!isHitboxActive) return;
 
-        // Each enemy is hit at most once per swing.
-        if (other.CompareTag("Enemy") && !hitObjects.Contains(other.gameObject))
+        // Each enemy is hit at most once per swing, however many of its colliders the sword meets.
+        GameObject target = other.attachedRigidbody ? other.attachedRigidbody.gameObject : other.gameObject;
+        if (other.CompareTag("Enemy") && !hitObjects.Contains(target))
         {
-            hitObjects.Add(other.gameObject);
+            hitObjects.Add(target);
             OnHit(other.gameObject);
         }
     }

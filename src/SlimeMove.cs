@@ -45,11 +45,11 @@ public class SlimeMove : BaseAbility
             if (agent.velocity.magnitude > 0)
             {
                 // Copy the agent's velocity before disabling it so the jump keeps the path
-                // direction; the upward force is scaled by mass so jumpPower acts like an
-                // acceleration.
+                // direction; the upward impulse is scaled by mass so jumpPower is the upward speed
+                // it gives.
                 body.linearVelocity = agent.velocity;
                 agent.enabled = false;
-                body.AddForce(Vector3.up * (jumpPower * body.mass), ForceMode.Force);
+                body.AddForce(Vector3.up * (jumpPower * body.mass), ForceMode.Impulse);
                 return;
             }
         }

@@ -23,6 +23,7 @@ public class AbilityTests
         Character enemy = Play.Spawn(host, 2, Play.Player.position + new Vector3(6, 0, 0));
         enemy.GetComponent<BaseEnemy>().enabled = false;
         float health = enemy.health;
+        Object.Instantiate(Play.Find<MaskHandler>("Player").masks[1], Play.Player.position + new Vector3(0, 0, 8), Quaternion.identity);
         host.Run("press Ability");
         Assert.True(mask.activeAbility.isActive);
         Assert.Equal(0.4f, player.moveSpeedMult, 3);

@@ -17,7 +17,9 @@ public class EnemyTests
         host.Wait(0.3f);
         Assert.Equal(start, Distance(slime), 1);
         Assert.Null(slime.GetComponent<Slime>().currentMove);
-        for (int i = 0; i < 100 && player.health == 100; i++) host.Wait(0.05f);
+        float ground = slime.transform.position.y, top = ground;
+        for (int i = 0; i < 100 && player.health == 100; i++) { host.Wait(0.05f); top = Mathf.Max(top, slime.transform.position.y); }
+        Assert.True(top > ground + 0.5f);
         Assert.Equal(92, player.health);
         host.Wait(0.7f);
         Assert.Equal(92, player.health);

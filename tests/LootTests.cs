@@ -14,6 +14,10 @@ public class LootTests
         Play.WalkTo(host, room.chest.transform.position + new Vector3(1, 4.5f, 0), () => room.chest.GetComponent<Interaction>().isCurrentlyShown);
         host.Wait(0.05f);
         Assert.Equal("Locked", Play.Find<TMP_Text>("Title").text);
+        Play.Find<Canvas>("HUD").scaleFactor = 2;
+        host.Wait(0.05f);
+        Vector3 at = Camera.main.WorldToScreenPoint(room.chest.transform.position + room.chest.hudOffset);
+        Assert.Equal((at.x - Screen.width / 2f) / 2, Play.Find<RectTransform>("GenericInteract").anchoredPosition.x, 1);
         host.Run("press Interact");
         Assert.False(room.chest.isOpened);
         foreach (Character enemy in Object.FindObjectsByType<Character>().Where(c => c.CompareTag("Enemy"))) enemy.Kill();
@@ -74,6 +78,11 @@ public class LootTests
         Assert.Equal("Fire Mask", Play.Find<TMP_Text>("MaskName").text);
         Assert.Equal("90% potency", Play.Find<TMP_Text>("Potency").text);
         Assert.Equal(new Color(1, 0.46f, 0), Play.Find<TMP_Text>("Potency").color);
+        Play.Find<Canvas>("HUD").scaleFactor = 2;
+        host.Wait(0.05f);
+        MaskPickup shown = pickup.GetComponentInChildren<MaskPickup>();
+        Vector3 at = Camera.main.WorldToScreenPoint(shown.transform.position + shown.hudOffset);
+        Assert.Equal((at.y - Screen.height / 2f) / 2, Play.Find<RectTransform>("MaskHUD").anchoredPosition.y, 1);
         host.Run("press Interact");
         host.Wait(0.05f);
         Assert.Equal("Fire Mask", Inventory.equippedMask.maskName);

@@ -83,6 +83,7 @@ public class PlayerTests
         Assert.Same(melee.weaponModelParent.transform, melee.activeWeapon.GetComponent<Sword>().parentTransform);
         host.Wait(0.1f);
         Assert.Equal(health - 10, enemy.health, 3);
+        Assert.Single(enemy.pastHealthEvents);
         Assert.Contains(player.gameObject.GetComponents<AudioSource>(), s => s.clip.name == "swordhit");
         Assert.Single(melee.weaponModelParent.transform.Cast<Transform>());
         host.Wait(0.6f);
@@ -107,10 +108,15 @@ public class PlayerTests
     {
         Host host = Play.Floor(4);
         Transform player = Play.Player;
-        Object.Instantiate(Play.Rune(0), player.position + new Vector3(2, 0, 0), Quaternion.identity);
+        Rune might = Object.Instantiate(Play.Rune(0), player.position + new Vector3(2, 0, 0), Quaternion.identity).GetComponent<Rune>();
         Object.Instantiate(Play.Rune(1), player.position + new Vector3(0, 0, 4), Quaternion.identity);
         host.Wait(0.1f);
         Assert.Equal("Rune of Might", Play.Find<TMP_Text>("MaskName").text);
+        Play.Find<Canvas>("HUD").scaleFactor = 2;
+        host.Wait(0.05f);
+        Vector3 at = Camera.main.WorldToScreenPoint(might.transform.position + might.hudOffset);
+        Assert.Equal((at.x - Screen.width / 2f) / 2, Play.Find<RectTransform>("MaskHUD").anchoredPosition.x, 1);
+        Interaction used = might.GetComponent<Interaction>();
         host.Run("press Pause");
         host.Run("press Interact");
         host.Wait(0.1f);
@@ -123,5 +129,7 @@ public class PlayerTests
         Assert.Equal("Rune of Might", Inventory.runes.Single().name);
         Assert.Equal("Rune of Guard", Play.Find<TMP_Text>("MaskName").text);
         Assert.Equal("Uncommon", Play.Find<TMP_Text>("Potency").text);
+        host.Run("press Interact");
+        Assert.Equal(1, used.timesInteracted);
     }
 }
