@@ -27,6 +27,11 @@ public class AudioManager : MonoBehaviour
         playSound.AddListener(PlaySoundInvoke);
     }
 
+    void OnDestroy()
+    {
+        playSound.RemoveListener(PlaySoundInvoke);
+    }
+
     public void PlaySound(string soundName, Transform parent = null, float spacialBlend = 0, int loopChannel = -1, float pitch = 1, float volume = 1)
     {
         StartCoroutine(SoundSequence(soundName, parent, spacialBlend, loopChannel, pitch, volume));

@@ -320,7 +320,7 @@ public class Character : MonoBehaviour
 
             float multi = Random.Range(0.05f, 1f);
 
-            body.AddForce(new Vector3(0, 5, -10) * multi, ForceMode.Acceleration);
+            body.AddForce(new Vector3(0, 5, -10) * multi, ForceMode.VelocityChange);
             body.AddTorque(new Vector3(20, 0, 0) * multi, ForceMode.VelocityChange);
             if(tag != "Player"){
                 Destroy(gameObject, 3.5f);

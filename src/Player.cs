@@ -82,9 +82,10 @@ public class Player : MonoBehaviour
     void Update()
     {
         // Nothing moves or rotates while dead or paused; the else branch stops walking particles
-        // and freezes idle animation instead.
+        // and freezes idle animation instead, until play goes on.
         if (character.isAlive && Time.timeScale > 0)
         {
+            animator.SetFloat("IdleSpeedMult", 1);
             #region Movement
             // While dodging, velocity comes from the direction captured when the dodge started, so
             // later input changes do not steer it.
@@ -148,6 +149,7 @@ public class Player : MonoBehaviour
         else
         {
             walkingPart.Stop();
+            walkPartCD = false;
             animator.SetBool("IsMoving", false);
             animator.SetFloat("IdleSpeedMult", 0);
         }

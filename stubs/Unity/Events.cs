@@ -60,6 +60,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1, T2, T3> call) => Add(call);
+        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) => Remove(call);
         public void Invoke(T0 a, T1 b, T2 c, T3 d) { foreach (var x in Live<UnityAction<T0, T1, T2, T3>>()) x(a, b, c, d); }
     }
 }
