@@ -13,8 +13,8 @@ using TMPro;
 public class UiManager : MonoBehaviour
 {
     /// <summary>
-    /// Static events outlive a scene, and Start adds listeners again after each reload in
-    /// FloorResetSequence.
+    /// Static events outlive a scene: Start adds listeners again after each reload in
+    /// FloorResetSequence, and OnDestroy takes them off.
     /// </summary>
     public static UnityEvent changeHp = new UnityEvent();
     public static UnityEvent changeMask = new UnityEvent();
@@ -73,6 +73,16 @@ public class UiManager : MonoBehaviour
         // Draws the mask HUD at once, since the changeMask event may not be raised before the
         // first frame.
         ChangeMask();
+    }
+
+    void OnDestroy()
+    {
+        changeHp.RemoveListener(ChangeHp);
+        changeMask.RemoveListener(ChangeMask);
+        spawnInventory.RemoveListener(SpawnInventory);
+        resetFloor.RemoveListener(ResetFloor);
+        selectRune.RemoveListener(SelectRune);
+        spawnHitIndicator.RemoveListener(SpawnHitIndicator);
     }
 
     IEnumerator FadeIn()

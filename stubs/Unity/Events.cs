@@ -46,6 +46,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
+        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 a) { foreach (var d in Live<UnityAction<T0>>()) d(a); }
     }
 
@@ -53,6 +54,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1, T2> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1, T2> call) => Add(call);
+        public void RemoveListener(UnityAction<T0, T1, T2> call) => Remove(call);
         public void Invoke(T0 a, T1 b, T2 c) { foreach (var d in Live<UnityAction<T0, T1, T2>>()) d(a, b, c); }
     }
 
