@@ -93,7 +93,7 @@ public class LevelGeneration : MonoBehaviour
         // empty, and a yellow pixel is the chest spot.
         foreach (Sprite roomData in roomSprites)
         {
-            System.Nullable<Vector3Int>[] hallPos = new Vector3Int?[4];
+            Vector3Int?[] hallPos = new Vector3Int?[4];
             // Takes the first blue pixel found on each edge, so each side has at most one doorway.
             for (int x = 0; hallPos[2] == null && x < roomData.rect.size.x; x++)
             {
@@ -350,8 +350,8 @@ public class Room
     /// </summary>
     public static int enemiesAlive = 0;
     public Rect rect;
-    public System.Nullable<Vector3Int>[] hallwayPositions;
-    public System.Nullable<Vector3Int> chestPos;
+    public Vector3Int?[] hallwayPositions;
+    public Vector3Int? chestPos;
     public List<Vector3Int> emptyTiles;
 
     public Vector3Int position;
@@ -364,7 +364,7 @@ public class Room
     public List<Door> doors = new List<Door>();
 
 
-    public Room(Rect rect, System.Nullable<Vector3Int>[] hallwayPositions, System.Nullable<Vector3Int> chestPos, List<Vector3Int> emptyTiles)
+    public Room(Rect rect, Vector3Int?[] hallwayPositions, Vector3Int? chestPos, List<Vector3Int> emptyTiles)
     {
         this.rect = rect;
         this.hallwayPositions = hallwayPositions;

@@ -444,7 +444,7 @@ public class UiManager : MonoBehaviour
 
         inventoryTexts[1].text = Inventory.equippedMask.potency + "% potency";
 
-        inventoryTexts[2].text = string.Format("Attack multiplier: {0}\r\n", Inventory.equippedMask.attackMult) + string.Format("Defense multiplier: {0}\r\n", Inventory.equippedMask.defenseMult) + string.Format("Speed/cooldown multiplier: {0}\r\n", Inventory.equippedMask.speedMult);
+        inventoryTexts[2].text = $"Attack multiplier: {Inventory.equippedMask.attackMult}\r\nDefense multiplier: {Inventory.equippedMask.defenseMult}\r\nSpeed/cooldown multiplier: {Inventory.equippedMask.speedMult}\r\n";
         foreach (RuneData rune in Inventory.runes)
         {
             GameObject newRune = Instantiate(newRuneBox, runeBoxParent);
