@@ -17,7 +17,7 @@ public class CursorPosition : MonoBehaviour
         {
             // Maps the mouse into a 216-pixel-high canvas whose width follows the aspect ratio,
             // e.g. 1920x1080 gives 384x216.
-            r.anchoredPosition = (Vector2)Input.mousePosition / new Vector2(Screen.width, Screen.height) * (Vector2)new Vector3(Mathf.RoundToInt(Screen.width / (Screen.height / 216f)), 216);
+            r.anchoredPosition = (Vector2)Input.mousePosition / new Vector2(Screen.width, Screen.height) * new Vector2(Mathf.RoundToInt(Screen.width / (Screen.height / 216f)), 216);
         }
     }
 }

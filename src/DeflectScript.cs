@@ -19,17 +19,15 @@ public class DeflectScript : MonoBehaviour
         // longer the player.
         if (p != null && p.user == "Enemy")
         {
-            {
-                p.user = "Player";
-                // Damage is multiplied by potencyMult, clamped so it is never below 1 and the shot
-                // never weakens.
-                p.healthEvent.healthDamage *= Mathf.Clamp(potencyMult, 1f, 9999f);
-                // Atan2(0,10) is 0, so the new heading depends only on this object's Y rotation;
-                // the shot leaves flat at speed 20.
-                var rotation = Mathf.Atan2(0, 10) - (transform.eulerAngles.y + 90) * Mathf.Deg2Rad + Mathf.PI / 2;
-                p.GetComponent<Rigidbody>().linearVelocity = new Vector3(Mathf.Cos(rotation) * 20, 0, Mathf.Sin(rotation) * 20);
-                AudioManager.Instance.PlaySound("deflect_hit", transform, 0.9f, -1, 1f, 0.9f);
-            }
+            p.user = "Player";
+            // Damage is multiplied by potencyMult, clamped so it is never below 1 and the shot
+            // never weakens.
+            p.healthEvent.healthDamage *= Mathf.Clamp(potencyMult, 1f, 9999f);
+            // Atan2(0,10) is 0, so the new heading depends only on this object's Y rotation;
+            // the shot leaves flat at speed 20.
+            var rotation = Mathf.Atan2(0, 10) - (transform.eulerAngles.y + 90) * Mathf.Deg2Rad + Mathf.PI / 2;
+            p.GetComponent<Rigidbody>().linearVelocity = new Vector3(Mathf.Cos(rotation) * 20, 0, Mathf.Sin(rotation) * 20);
+            AudioManager.Instance.PlaySound("deflect_hit", transform, 0.9f, -1, 1f, 0.9f);
         }
         else
         {

@@ -40,7 +40,7 @@ public class LaserShoot : MonoBehaviour
     {
         gameObject.transform.SetPositionAndRotation(player.transform.forward + player.transform.position, Quaternion.Slerp(transform.localRotation, player.GetMouseRotation(), Time.deltaTime * 0.5f));
         // Both beam and player turn slowly toward the mouse, which keeps aim hard to swing.
-        player.GetComponent<Transform>().rotation = Quaternion.Slerp(transform.localRotation, player.GetMouseRotation(), Time.deltaTime * 0.4f);
+        player.transform.rotation = Quaternion.Slerp(transform.localRotation, player.GetMouseRotation(), Time.deltaTime * 0.4f);
 
         var dist = 50f;
         // Layer mask 7 picks layers 0, 1 and 2. The collider is stretched to the hit distance, or

@@ -62,6 +62,6 @@ public class Mask : MonoBehaviour
 	public float GetPotencyMult()
     {
 		// Potency is a percentage, so 125 gives a multiplier of 1.25.
-		return (float)potency / 100f;
+		return potency / 100f;
     }
 }

@@ -127,7 +127,7 @@ public class Player : MonoBehaviour
             lastMouseRot = GetMouseRotation();
             // Slerp factor is frame-time scaled, so with slerpSpeed 10 and 60 fps each frame
             // closes about a sixth of the remaining angle.
-            if (noSlerp == 0) transform.localRotation = Quaternion.Slerp(transform.localRotation, lastMouseRot, Time.deltaTime * (slerpSpeed * slerpMult)); ;
+            if (noSlerp == 0) transform.localRotation = Quaternion.Slerp(transform.localRotation, lastMouseRot, Time.deltaTime * (slerpSpeed * slerpMult));
             #endregion
             #region Particle Systems
             

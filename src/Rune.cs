@@ -46,7 +46,7 @@ public class Rune : MonoBehaviour
             var screenPos = Camera.main.WorldToScreenPoint(transform.position + hudOffset);
             // Converts screen pixels to canvas units centered on the screen middle, matching a
             // center-anchored panel.
-            pickupHUD.GetComponent<RectTransform>().anchoredPosition = (Vector2)((screenPos - new Vector3(Screen.width, Screen.height)/2)/canvas.scaleFactor);
+            pickupHUD.GetComponent<RectTransform>().anchoredPosition = (screenPos - new Vector3(Screen.width, Screen.height)/2)/canvas.scaleFactor;
         }
     }
     public bool CanPickup()
