@@ -4,7 +4,7 @@ public class ChargeUp : MonoBehaviour
 {
     public float chargeTime;
     public GameObject laserFire;
-    GameObject currentFireball;
+    GameObject currentLaser;
     public float potencyMult;
 
     public LaserAbility ability;
@@ -18,10 +18,10 @@ public class ChargeUp : MonoBehaviour
     {
         if (chargeTime <= 0)
         {
-            currentFireball = Instantiate(laserFire, transform.position, transform.rotation);
+            currentLaser = Instantiate(laserFire, transform.position, transform.rotation);
             // The charge passes its potency and owning ability on to the laser it spawns.
-            currentFireball.GetComponent<LaserShoot>().potencyMult = potencyMult;
-            currentFireball.GetComponent<LaserShoot>().ability = ability;
+            currentLaser.GetComponent<LaserShoot>().potencyMult = potencyMult;
+            currentLaser.GetComponent<LaserShoot>().ability = ability;
             Destroy(gameObject);
         }
         else

@@ -23,14 +23,14 @@ public class SkeletonSwordMelee : BaseAbility
     private NavMeshAgent agent;
     private Rigidbody body;
     private Character character;
-    private Animator animator2;
+    private Animator animator;
 
     private void Start()
     {
         agent = GetComponent<NavMeshAgent>();
         body = GetComponent<Rigidbody>();
         character = GetComponent<Character>();
-        animator2 = GetComponent<Animator>();
+        animator = GetComponent<Animator>();
         skeleton = GetComponent<MeleeSkeleton>();
     }
 
@@ -56,7 +56,7 @@ public class SkeletonSwordMelee : BaseAbility
         // always comes first.
         if (currentDuration >= thisWait && !sword.activeSelf) 
         {
-            animator2.SetBool("Sword", true);
+            animator.SetBool("Sword", true);
             sword.SetActive(true);
             swordModel.SetActive(true);
         }
@@ -78,7 +78,7 @@ public class SkeletonSwordMelee : BaseAbility
     {
         base.OnDeactivate();
 
-        animator2.SetBool("Sword", false);
+        animator.SetBool("Sword", false);
 
         character.moveSpeedMult += 1 - speedMult;
         sword.SetActive(false);
